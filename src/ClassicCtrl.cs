@@ -244,6 +244,8 @@ public class ClassicCtrl : MonoBehaviour
 		PlayerPrefs.SetInt("ClassicRubbishNum",3);
 		PlayerPrefs.SetInt("Resurrection",1); //开启复活
 		PlayerPrefs.SetInt("LastStarNum",0);//刷新上次进度获得星星数
+		PlayerPrefs.DeleteKey(Map.RecordKey);//结束的一局不再恢复棋盘和方块
+		PlayerPrefs.DeleteKey("ClassicStyle");
 
 	}
 	

@@ -12,6 +12,10 @@ public class DailyGift : MonoBehaviour
     /// Coin amount per gift index 0 to 7; RefreshTips reads it with DailyGiftNum as the index.
     /// </summary>
     private int[] coin_list = new int[] {10, 15, 20, 25, 35, 45, 65, 85};
+    /// <summary>
+    /// Seconds to wait after a claim before the next gift.
+    /// </summary>
+    public static int GiftWaitTime = 300;
 
     void Awake()
     {
@@ -29,6 +33,17 @@ public class DailyGift : MonoBehaviour
                 FreeCoinTime = 0;
                 PlayerPrefs.DeleteKey("freecoinstarttime");
             }
+        }
+        // 新的一天重新计数
+        string today = DateTime.Now.ToString("yyyyMMdd");
+        if (PlayerPrefs.GetString("giftday") != today)
+        {
+            PlayerPrefs.SetString("giftday", today);
+            CheckDailyGift();
+        }
+        else
+        {
+            CheckGift();
         }
     }
 
@@ -163,6 +178,8 @@ public class DailyGift : MonoBehaviour
             int num = 0;
             bo_get = false;
             cd = 2;
+            GameManager.DailyGiftNum++;
+            GameManager.DailyGiftTime = GiftWaitTime;
             // These amounts match coin_list one index lower; an index of 0 gives num 0 and no tip
             // is shown.
             switch (GameManager.DailyGiftNum)
@@ -194,6 +211,7 @@ public class DailyGift : MonoBehaviour
             }
             if (num != 0)
             {
+                GameManager.CoinNum += num;
                 GameManager.Instance.Tips.SetText(1, num);
             }
 
@@ -254,6 +272,7 @@ public class DailyGift : MonoBehaviour
                     GameManager.Instance.Tips.SetText(1, 50);
                     GameManager.CoinNum += 50;
                     FreeCoinTime += 1;
+                    if (!PlayerPrefs.HasKey("freecoinstarttime")) FreeCoinStartTime = DateTime.Now.Ticks.ToString();
                     TJSDKBase.Instance.AnalyzeEvent("ad_open_click");
                 }
             });

@@ -65,6 +65,8 @@ public class ShareUrl : MonoBehaviour
     }
     void Copy()
     {
+        GUIUtility.systemCopyBuffer = url;
+        GameManager.Instance.Tips.SetText(0);
     }
 
     void Close()

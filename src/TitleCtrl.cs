@@ -18,6 +18,10 @@ public class TitleCtrl : MonoBehaviour
     public GameObject gift;
     public GameObject ShowTrial;
     public static bool bo_Matching = false;
+    /// <summary>
+    /// Seconds the match screen shows before the battle begins.
+    /// </summary>
+    public static float MatchTime = 2f;
 
     void OnEnable()
     {
@@ -86,6 +90,12 @@ public class TitleCtrl : MonoBehaviour
     {
         TJSDKBase.Instance.AnalyzeEvent("PK", null);
         MatchScene.SetActive(true);
+        StartCoroutine(MyFunction.DelayDo(() =>
+        {
+            MatchScene.SetActive(false);
+            TJSDKBase.Instance.AnalyzeEventBegin("PK_mode");
+            GameManager.Instance.ChangeTo(GameManager.SceneName.Battle);
+        }, MatchTime));
     }
 
     void ClassicClick()
