@@ -39,7 +39,7 @@ public static class Host
         return found;
     }
 
-    static List<T> InScreens<T>() where T : Component
+    public static List<T> InScreens<T>() where T : Component
     {
         List<T> found = new List<T>();
         foreach (Transform screen in OpenScreens()) Find(screen, found);
@@ -73,7 +73,7 @@ public static class Host
     /// Drags the current piece so that its first hex lands on MapArray[row][col], then lets go.
     /// The touch lands on the topmost button over the piece, as a finger would.
     /// </summary>
-    public static bool Drop(int row, int col)
+    public static bool Drop(int row, int col, float settle = 1f)
     {
         RandomHex rh = UIEvents.UICtrl;
         if (rh == null || !rh.gameObject.activeInHierarchy) return false;
@@ -94,7 +94,7 @@ public static class Host
         tk2dUIManager.Move(ScreenPoint(target - new Vector3(0, 1.5f, 0)));
         EngineHost.Run(0.75f);
         tk2dUIManager.Release();
-        EngineHost.Run(1f);
+        EngineHost.Run(settle);
         return true;
     }
 

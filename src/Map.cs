@@ -11,7 +11,8 @@ namespace SixMap
     public class Map : MonoBehaviour
     {
         /// <summary>
-        /// The Classic board in PlayerPrefs, one number a cell, row by row.
+        /// The Classic board in PlayerPrefs, one number a cell, row by row; kept with MaxNum so the
+        /// piece dealt from it comes back too.
         /// </summary>
         public const string RecordKey = "ClassicMap";
         /// <summary>
@@ -245,11 +246,11 @@ namespace SixMap
                 }
                 else
                 {
-                    Num = n + 1;
-                    if (GameManager.MaxNum <= Num)
+                    if (GameManager.MaxNum <= n + 1)
                     {
-                        GameManager.MaxNum = Num + 1;
+                        GameManager.MaxNum = n + 2;
                     }
+                    Num = n + 1;
                 }
                 combo++;
                 yield return new WaitForSeconds(ComposeTime);
@@ -271,6 +272,7 @@ namespace SixMap
                 }
             }
             PlayerPrefs.SetString(RecordKey, record);
+            PlayerPrefs.SetInt("ClassicMaxNum", GameManager.MaxNum);
         }
 
         public static void ReadRecord()

@@ -92,7 +92,7 @@ public static class Views
     static GameObject Obj(string name, Transform parent, float x = 0, float y = 0, float z = 0)
     {
         GameObject go = new GameObject(name);
-        go.transform.parent = parent;
+        go.transform.SetParent(parent, false);
         go.transform.localPosition = new Vector3(x, y, z);
         return go;
     }
@@ -423,7 +423,7 @@ public static class Views
             classic.RBObj[i] = Obj("RB" + i, rubbish.transform);
         }
         Data(classic.RBObj[0].transform, GameManager.DataID.RubbishNum);
-        Label("t", classic.RBObj[2].transform, "看视频");
+        Label("ad", classic.RBObj[2].transform, "看视频");
 
         classic.rh = Piece(s.transform, "rh", -3.6f, false, RubbishAnim(rubbish.transform));
 

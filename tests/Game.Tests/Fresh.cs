@@ -28,9 +28,10 @@ public static class Fresh
     /// <summary>
     /// Runs the body (a lambda capturing nothing) in the fresh load; GAME_DATA_DIR is a new folder.
     /// </summary>
-    public static void Run(Action body)
+    public static void Run(Action body, string dir = null)
     {
-        string dir = Path.Combine(Path.GetTempPath(), "hexagon-test-" + Guid.NewGuid().ToString("N"));
+        bool own = dir == null;
+        dir = dir ?? NewDir();
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
         Assembly tests = new Context().LoadFromAssemblyName(typeof(Fresh).Assembly.GetName());
         MethodBase method = tests.ManifestModule.ResolveMethod(body.Method.MetadataToken);
@@ -44,7 +45,12 @@ public static class Fresh
         }
         finally
         {
-            Directory.Delete(dir, true);
+            if (own) Directory.Delete(dir, true);
         }
+    }
+
+    public static string NewDir()
+    {
+        return Path.Combine(Path.GetTempPath(), "hexagon-test-" + Guid.NewGuid().ToString("N"));
     }
 }
