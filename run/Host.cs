@@ -145,7 +145,7 @@ public static class Host
             sb.AppendLine("  buttons: " + string.Join(" ", buttons));
         }
         Text toast = GameManager.Instance.Tips.t;
-        if (toast.gameObject.activeInHierarchy) sb.AppendLine("Tips: " + toast.text);
+        if (toast.gameObject.activeInHierarchy) sb.AppendLine("Tips: " + toast.text.Replace("\n", " "));
         if (GameManager.SceneList.Contains(GameManager.SceneName.Classic) || GameManager.SceneList.Contains(GameManager.SceneName.Battle))
         {
             sb.AppendLine("board:");

@@ -278,6 +278,7 @@ namespace SixMap
         public static void ReadRecord()
         {
             string[] nums = PlayerPrefs.GetString(RecordKey).Split(',');
+            GameManager.MaxNum = PlayerPrefs.GetInt("ClassicMaxNum", 3);
             int k = 0;
             foreach (Map[] row in GameManager.MapArray)
             {

@@ -507,8 +507,8 @@ public static class Views
         GameObject s = Screen(GameManager.SceneName.Skin);
         SkinCtrl skin = s.AddComponent<SkinCtrl>();
         skin.Title = Obj("Title", s.transform);
-        skin.title1 = Label("title1", skin.Title.transform);
-        skin.title2 = Label("title2", skin.Title.transform);
+        skin.title1 = Label("title1", skin.Title.transform, "黑\n色\n经\n典");
+        skin.title2 = Label("title2", skin.Title.transform, "h e i s e j i n g d i a n");
         skin.uimask = Obj("uimask", skin.Title.transform).AddComponent<tk2dUIMask>();
         skin.SkinIcon = new GameObject[SkinCount];
         skin.SkinBG = new Sprite[SkinCount];
@@ -676,21 +676,25 @@ public static class Views
     static void Exit()
     {
         GameObject s = Screen(GameManager.SceneName.Exit);
-        ExitCtrl exit = s.AddComponent<ExitCtrl>();
-        exit.tipboard = Obj("tipboard", s.transform);
-        exit.tipboard.transform.localScale = Vector3.zero;
-        Label("t", exit.tipboard.transform, "确定要退出游戏吗？");
-        Buttons(exit.tipboard.transform, s, "Exit", "Cancel");
+        s.AddComponent<ExitCtrl>().tipboard = Dialog(s, "确定要退出游戏吗？");
     }
 
     static void ReLogin()
     {
         GameObject s = Screen(GameManager.SceneName.ReLogin);
-        ReLoginCtrl relogin = s.AddComponent<ReLoginCtrl>();
-        relogin.tipboard = Obj("tipboard", s.transform);
-        relogin.tipboard.transform.localScale = Vector3.zero;
-        Label("t", relogin.tipboard.transform, "确定要重新登录吗？");
-        Buttons(relogin.tipboard.transform, s, "Exit", "Cancel");
+        s.AddComponent<ReLoginCtrl>().tipboard = Dialog(s, "确定要重新登录吗？");
+    }
+
+    /// <summary>
+    /// The board of a yes/no dialog, at scale zero until the screen opens it.
+    /// </summary>
+    static GameObject Dialog(GameObject s, string text)
+    {
+        GameObject board = Obj("tipboard", s.transform);
+        Label("t", board.transform, text);
+        Buttons(board.transform, s, "Exit", "Cancel");
+        board.transform.localScale = Vector3.zero;
+        return board;
     }
     #endregion
 }

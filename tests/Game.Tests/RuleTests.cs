@@ -222,8 +222,9 @@ public class RuleTests
     }
 
     [Fact]
-    public void LeavingMidRoundAndComingBackRestoresBoardAndPiece()
+    public void TheRoundComesBackAfterLeavingAndAfterARestartUntilItEnds()
     {
+        string dir = Fresh.NewDir();
         Fresh.Run(() =>
         {
             StartClassic();
@@ -234,18 +235,22 @@ public class RuleTests
             Play.Tap("ClassicClick");
             Play.Wait(0.5f);
             Assert.Equal(new[] { 3, 5 }, new[] { Play.Cell(0, 0).Num, Play.Cell(6, 3).Num });
+        }, dir);
+        Fresh.Run(() =>
+        {
+            StartClassic();
+            Assert.Equal(new[] { 3, 5 }, new[] { Play.Cell(0, 0).Num, Play.Cell(6, 3).Num });
             RandomHex rh = UIEvents.UICtrl;
             Assert.Equal((1, 2, 5), (rh.CurrentStyle, rh.mHex[0].Num, rh.mHex[1].Num));
-
             Host.Key(KeyCode.S);
-            Play.Wait(5.5f);
-            Play.Wait(2f);
+            Play.Wait(7.5f);
             Play.Tap("Btn_Back");
             Play.Tap("ClassicClick");
             Play.Wait(0.5f);
             Assert.Equal(0, Count(m => m.Num != 0));
             Play.NoErrors();
-        });
+        }, dir);
+        System.IO.Directory.Delete(dir, true);
     }
 
     [Fact]
