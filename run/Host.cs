@@ -144,6 +144,16 @@ public static class Host
             }
             sb.AppendLine("  buttons: " + string.Join(" ", buttons));
         }
+        List<string> popups = new List<string>();
+        foreach (GameObject go in EngineHost.SceneObjects)
+        {
+            AddScore a = go.GetComponent<AddScore>();
+            if (a == null || !go.activeInHierarchy) continue;
+            if (a.ComboSp.enabled) popups.Add("combo " + a.ComboSp.sprite.name.Substring(5));
+            else if (!string.IsNullOrEmpty(a.gt.text)) popups.Add(a.gt.text);
+        }
+        if (popups.Count > 0) sb.AppendLine("popups: " + string.Join(" ", popups));
+        if (GameManager.Instance.Loading.activeSelf) sb.AppendLine("Loading...");
         Text toast = GameManager.Instance.Tips.t;
         if (toast.gameObject.activeInHierarchy) sb.AppendLine("Tips: " + toast.text.Replace("\n", " "));
         if (GameManager.SceneList.Contains(GameManager.SceneName.Classic) || GameManager.SceneList.Contains(GameManager.SceneName.Battle))

@@ -180,8 +180,7 @@ public class DailyGift : MonoBehaviour
             cd = 2;
             GameManager.DailyGiftNum++;
             GameManager.DailyGiftTime = GiftWaitTime;
-            // These amounts match coin_list one index lower; an index of 0 gives num 0 and no tip
-            // is shown.
+            // The gift is counted first, so these amounts match coin_list one index lower.
             switch (GameManager.DailyGiftNum)
             {
                 case 1:

@@ -311,6 +311,26 @@ public class RuleTests
     }
 
     [Fact]
+    public void TwentySecondsWithoutATurnChangeIsAWin()
+    {
+        Fresh.Run(() =>
+        {
+            StartBattle();
+            BattleCtrl battle = BattleCtrl.Instance;
+            for (int i = 0; i < 300 && !battle.rh.BtnCtrl.activeInHierarchy; i++) Play.Wait(0.1f);
+            battle.StopReadTime();
+            Play.Wait(18f);
+            Assert.False(Play.IsOpen(SN.Finish));
+            Play.Wait(2.5f);
+            Assert.Equal("您的对手退出了游戏", Play.Tip);
+            Play.Wait(1f);
+            Assert.Equal(SN.Finish, GameManager.CurrentScene);
+            Assert.True(BattleBoard.bo_success);
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
     public void BattleBinPriceDoublesAndNeedsTheCoins()
     {
         Fresh.Run(() =>
