@@ -136,6 +136,10 @@ public static class Host
             {
                 if (!string.IsNullOrEmpty(t.text)) sb.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " "));
             }
+            foreach (InputField input in Find(screen, new List<InputField>()))
+            {
+                sb.AppendLine("  " + input.name + ": [" + input.text + "]");
+            }
             List<string> buttons = new List<string>();
             foreach (tk2dUIItem item in Find(screen, new List<tk2dUIItem>()))
             {

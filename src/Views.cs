@@ -390,7 +390,7 @@ public static class Views
         GiftTime = Label("GiftTime", s.transform);
         ShopGiftTime = Label("ShopGiftTime", s.transform);
         TitleGift = Gift("GiftDetail", s.transform, UICamera, "Btn_OpenScene", null);
-        GiftTime.transform.parent = TitleGift.transform;
+        GiftTime.transform.SetParent(TitleGift.transform, false);
         title.gift = Gift("GetDailyGift", s.transform, null, "GetDailyGift", "BtnDown").gameObject;
         title.gift.SetActive(false);
 
@@ -586,7 +586,7 @@ public static class Views
         Buttons(shop.tip.transform, s, "Yes");
         shop.tip.SetActive(false);
         DailyGift gift = Gift("ShopGift", shop.board.transform, null, "GetGiftBtn", "BtnDown");
-        ShopGiftTime.transform.parent = gift.transform;
+        ShopGiftTime.transform.SetParent(gift.transform, false);
         DailyGift adGift = Gift("GetDailyGift", shop.board.transform, null, "GetDailyGift", "BtnDown");
         adGift.gameObject.SetActive(false);
         shop.Bt_Gift = new DailyGift[] { gift, adGift };
