@@ -440,7 +440,6 @@ public static class Views
         classic.StarEx = Obj("StarEx", s.transform);
         classic.StarEx.SetActive(false);
         classic.removeAD = Button("RemoveAD", s.transform, s, "RemoveAD").gameObject;
-        classic.removeAD.SetActive(false);
 
         classic.ResurrectionBoard = Obj("ResurrectionBoard", s.transform, 0, 0, -3);
         classic.TRt = Label("TRt", classic.ResurrectionBoard.transform, "5");
