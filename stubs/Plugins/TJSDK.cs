@@ -12,16 +12,8 @@ public class TJSDKBase
 
     public static TJSDKBase Instance { get { return instance ?? (instance = new TJSDKBase()); } }
 
-    // Test/host: forget all recorded state (also the SDK's initialisation).
-    public static void ResetForTest()
-    {
-        instance = null;
-        TJMain.ResetForTest();
-    }
-
     public List<string> Events = new List<string>();
-    public int RateCount, InsertCount, BannerCount, IncentCount, PayCount;
-    public bool AdsRemoved;
+    public int RateCount;
     bool paidForTest;
 
     // Only a test may make payments succeed.
@@ -64,25 +56,22 @@ public class TJSDKBase
 
     public void ShowInsert(Action<bool> callback = null, BelviNia.TJIOS.CallBackInfo info = null)
     {
-        InsertCount++;
         Debug.Log("[TJSDK] interstitial (nothing shown)");
         if (callback != null) callback(false);
     }
 
     public void ShowBanner(Action<bool> callback = null)
     {
-        BannerCount++;
         Debug.Log("[TJSDK] banner (nothing shown)");
         if (callback != null) callback(false);
     }
 
     public void CloseBanner() { Debug.Log("[TJSDK] close banner"); }
 
-    public void RemoveAd() { AdsRemoved = true; }
+    public void RemoveAd() { Debug.Log("[TJSDK] ads removed"); }
 
     public void ShowIncent(Action<bool> callback)
     {
-        IncentCount++;
         Debug.Log("[TJSDK] rewarded ad counted as watched");
         if (callback != null) callback(true);
     }
@@ -91,7 +80,6 @@ public class TJSDKBase
 
     public void PayAndroid(string payId, string name, string description, Action<bool> callback)
     {
-        PayCount++;
         Debug.Log("[TJSDK] pay " + payId + " " + name + ": " + (paidForTest ? "paid (test)" : "unpaid"));
         if (callback != null) callback(paidForTest);
     }
@@ -109,14 +97,11 @@ namespace BelviNia.TJAndroid
     {
         static TJMain instance;
         public static TJMain Instance { get { return instance ?? (instance = new TJMain()); } }
-        internal static void ResetForTest() { instance = null; }
 
         public bool Initialized { get; private set; }
-        public string AppId { get; private set; }
 
         public void Init(string appId, Action<bool> callback)
         {
-            AppId = appId;
             Initialized = true;
             Debug.Log("[TJSDK] init " + appId);
             if (callback != null) callback(true);
@@ -136,8 +121,7 @@ namespace BelviNia.TJAndroid.TJMiniAd
 {
     public class LockAds
     {
-        public string[] Channels { get; private set; }
-        public void Init(string[] channels) { Channels = channels; }
+        public void Init(string[] channels) { }
     }
 }
 

@@ -35,15 +35,6 @@ public class tk2dBaseSprite : MonoBehaviour
 
     public void SetSprite(string name) { SetSprite(Collection, name); }
 
-    // Host helper: the current sprite's name if the collection has it, else its id as text.
-    public string CurrentSpriteName
-    {
-        get
-        {
-            var names = Collection != null ? Collection.spriteNames : null;
-            return names != null && spriteId >= 0 && spriteId < names.Length ? names[spriteId] : spriteId.ToString();
-        }
-    }
 }
 
 public class tk2dSprite : tk2dBaseSprite { }

@@ -78,8 +78,6 @@ public class tk2dUIManager : MonoBehaviour
         item.Send(item.SendMessageOnClickMethodName);
     }
 
-    // Host: the button being held, if any.
-    public static tk2dUIItem Pressed { get { return pressed; } }
 }
 
 public class tk2dUIScrollableArea : MonoBehaviour
@@ -91,7 +89,5 @@ public class tk2dUIScrollableArea : MonoBehaviour
 public class tk2dUIMask : MonoBehaviour
 {
     public Vector2 size = new Vector2(1, 1);
-    public int BuildCount;
-
-    public void Build() { BuildCount++; }
+    public void Build() { }
 }
