@@ -147,7 +147,7 @@ public static class Views
         }
     }
 
-    static InputField Input(string name, Transform parent, System.Action<string> onEndEdit)
+    static InputField Field(string name, Transform parent, System.Action<string> onEndEdit)
     {
         InputField input = Obj(name, parent).AddComponent<InputField>();
         input.onEndEdit.AddListener(onEndEdit);
@@ -539,8 +539,8 @@ public static class Views
         Buttons(data.EditorMode.transform, s, "CheckClick");
         Buttons(data.CommonMode.transform, s, "EditorClick", "Close");
         data.NameMask = Obj("NameMask", board).AddComponent<Mask>();
-        data.EditorName = Input("EditorName", board, data.NameEditorEnd);
-        data.EditorAge = Input("EditorAge", board, data.AgeEditorEnd);
+        data.EditorName = Field("EditorName", board, data.NameEditorEnd);
+        data.EditorAge = Field("EditorAge", board, data.AgeEditorEnd);
         data.Btn_Gender = Button("ChangeGender", board, s, "ChangeGender").GetComponent<tk2dSprite>();
         Data(data.CommonMode.transform, GameManager.DataID.MyName);
         Data(data.CommonMode.transform, GameManager.DataID.MyAge);
@@ -563,7 +563,7 @@ public static class Views
         share.Tsharetotalgold = Label("Tsharetotalgold", share.Page[0].transform);
         share.Tsharenum = Label("Tsharenum", share.Page[0].transform);
         share.Tsharereward = Label("Tsharereward", share.Page[0].transform);
-        share.InputTargetID = Input("InputTargetID", share.Page[1].transform, share.EditorTargetID);
+        share.InputTargetID = Field("InputTargetID", share.Page[1].transform, share.EditorTargetID);
         tk2dUIItem reward = Button("Btn_RewardClick", share.Page[1].transform, s, "Btn_RewardClick");
         share.Btn_GetReward = reward.GetComponent<BoxCollider>();
         share.TGetReward = Label("TGetReward", reward.transform);
@@ -595,8 +595,7 @@ public static class Views
     {
         GameObject s = Screen(GameManager.SceneName.Exchange);
         ExChangePanel panel = s.AddComponent<ExChangePanel>();
-        panel.inputField = Input("inputField", s.transform, text => panel.EditEnd());
-        panel.inputField.enabled = true;
+        panel.inputField = Field("inputField", s.transform, text => panel.EditEnd());
         Buttons(s.transform, s, "CloseScene");
     }
 
