@@ -63,7 +63,7 @@ public static class Views
 
         Login();
         music.SPsound = Title();
-        Classic(prefabs);
+        Classic();
         Battle();
         Rank(prefabs);
         Skin();
@@ -324,14 +324,12 @@ public static class Views
             e0.Ex[i].transform.localScale = Vector3.zero;
         }
         prefabs["Ex0"] = ex0;
-        prefabs["Ex1"] = Root("Ex1");
-        prefabs["Ex1"].AddComponent<Ex1>();
-        prefabs["Ex2"] = Root("Ex2");
-        prefabs["Ex2"].AddComponent<Ex2>();
-        prefabs["Ex3"] = Root("Ex3");
-        prefabs["Ex3"].AddComponent<Ex3>();
-        prefabs["Ex4"] = Root("Ex4");
-        prefabs["Ex4"].AddComponent<Ex4>();
+        System.Type[] effects = { typeof(Ex1), typeof(Ex2), typeof(Ex3), typeof(Ex4) };
+        for (int i = 0; i < effects.Length; i++)
+        {
+            prefabs["Ex" + (i + 1)] = Root("Ex" + (i + 1));
+            prefabs["Ex" + (i + 1)].AddComponent(effects[i]);
+        }
 
         GameObject star = Root("Star");
         StarExplain se = star.AddComponent<StarExplain>();
@@ -403,7 +401,7 @@ public static class Views
         return sound;
     }
 
-    static void Classic(Dictionary<string, GameObject> prefabs)
+    static void Classic()
     {
         GameObject s = Screen(GameManager.SceneName.Classic);
         ClassicCtrl classic = s.AddComponent<ClassicCtrl>();
