@@ -166,6 +166,12 @@ public class GameManager : MonoBehaviour
             PlayerPrefs.SetString("accountid", UnityEngine.Random.Range(10000000, 100000000).ToString());
             PlayerPrefs.SetString("myname", DataManager.GetRandomName());
         }
+        // 上次对战没有打完：存下的积分变化补记一次
+        if (PlayerPrefs.HasKey("PKPunish"))
+        {
+            PKScore += PlayerPrefs.GetInt("PKPunish");
+            PlayerPrefs.DeleteKey("PKPunish");
+        }
     }
 
     void Start()

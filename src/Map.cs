@@ -12,7 +12,8 @@ namespace SixMap
     {
         /// <summary>
         /// The Classic board in PlayerPrefs, one number a cell, row by row; kept with MaxNum so the
-        /// piece dealt from it comes back too.
+        /// piece dealt from it comes back too, and with the round's score and stars, which
+        /// ClassicCtrl.Initial reads back.
         /// </summary>
         public const string RecordKey = "ClassicMap";
         /// <summary>
@@ -238,11 +239,11 @@ namespace SixMap
                 GameEggsCtrl.instance.Compose(n + 1, group.Count);
                 if (n == 7)
                 {
+                    GameManager.CurrentStarNum++;
                     Num = 0;
                     GameObject star = Instantiate(Resources.Load("Star"), transform.position, Quaternion.identity) as GameObject;
                     star.SendMessage("Explode");
                     Destroy(star, 1f);
-                    GameManager.CurrentStarNum++;
                 }
                 else
                 {
@@ -273,12 +274,16 @@ namespace SixMap
             }
             PlayerPrefs.SetString(RecordKey, record);
             PlayerPrefs.SetInt("ClassicMaxNum", GameManager.MaxNum);
+            PlayerPrefs.SetInt("ClassicScore", GameManager.CurrentScore);
+            PlayerPrefs.SetInt("CurrentStarNum", GameManager.CurrentStarNum);
         }
 
         public static void ReadRecord()
         {
             string[] nums = PlayerPrefs.GetString(RecordKey).Split(',');
             GameManager.MaxNum = PlayerPrefs.GetInt("ClassicMaxNum", 3);
+            GameManager.CurrentScore = PlayerPrefs.GetInt("ClassicScore", 0);
+            GameManager.CurrentStarNum = PlayerPrefs.GetInt("CurrentStarNum", 0);
             int k = 0;
             foreach (Map[] row in GameManager.MapArray)
             {

@@ -228,26 +228,31 @@ public class RuleTests
         Fresh.Run(() =>
         {
             StartClassic();
-            GameManager.MaxNum = 6;
-            Play.Board("0,0=3", "6,3=5");
+            Play.Board("0,0=3", "6,3=5", "3,3=6", "3,4=6", "4,2=7", "4,3=7");
+            Play.Piece(0, 6);
+            Play.Drop(3, 2);
             UIEvents.UICtrl.Appear(1, 2, 5);
             Play.Tap("Btn_Back");
             Play.Tap("ClassicClick");
             Play.Wait(0.5f);
             Assert.Equal(new[] { 3, 5 }, new[] { Play.Cell(0, 0).Num, Play.Cell(6, 3).Num });
+            Assert.Equal((40, 1), (GameManager.CurrentScore, GameManager.CurrentStarNum));
         }, dir);
         Fresh.Run(() =>
         {
             StartClassic();
             Assert.Equal(new[] { 3, 5 }, new[] { Play.Cell(0, 0).Num, Play.Cell(6, 3).Num });
+            Assert.Equal((40, 1), (GameManager.CurrentScore, GameManager.CurrentStarNum));
             RandomHex rh = UIEvents.UICtrl;
             Assert.Equal((1, 2, 5), (rh.CurrentStyle, rh.mHex[0].Num, rh.mHex[1].Num));
             Host.Key(KeyCode.S);
             Play.Wait(7.5f);
+            Assert.Equal((40, 1), (GameManager.ClassicRecord, GameManager.ClassisStarNum));
             Play.Tap("Btn_Back");
             Play.Tap("ClassicClick");
             Play.Wait(0.5f);
             Assert.Equal(0, Count(m => m.Num != 0));
+            Assert.Equal((0, 0), (GameManager.CurrentScore, GameManager.CurrentStarNum));
             Play.NoErrors();
         }, dir);
         System.IO.Directory.Delete(dir, true);
@@ -373,6 +378,29 @@ public class RuleTests
             }
             Play.NoErrors();
         });
+    }
+
+    [Fact]
+    public void ABattleLeftEarlyCostsThirtyAtTheNextStartOnce()
+    {
+        string dir = Fresh.NewDir();
+        Fresh.Run(() =>
+        {
+            StartBattle();
+            Play.Tap("Btn_Back");
+        }, dir);
+        Fresh.Run(() =>
+        {
+            Play.Start();
+            Assert.Equal(970, GameManager.PKScore);
+        }, dir);
+        Fresh.Run(() =>
+        {
+            Play.Start();
+            Assert.Equal(970, GameManager.PKScore);
+            Play.NoErrors();
+        }, dir);
+        System.IO.Directory.Delete(dir, true);
     }
 
     [Fact]
