@@ -141,6 +141,7 @@ public class BattleBoard : MonoBehaviour {
         GameObject.Destroy(rt);
         // 最后将这些纹理数据，成一个png图片文件  
         byte[] bytes = screenShot.EncodeToPNG();
+        GameObject.Destroy(screenShot);
         // ShareCtrl.a rises each time the board opens, giving each result its own file name;
         // OnDisable deletes it.
         ShareCtrl.filename = Application.persistentDataPath + "/Screenshot" + ShareCtrl.a.ToString() + ".png";

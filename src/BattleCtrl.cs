@@ -287,12 +287,13 @@ public class BattleCtrl : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.S))
+        // The keys end a running match only, so a finished one keeps its result.
+        if (bo_Start && Input.GetKeyDown(KeyCode.S))
         {
             GameOver(true);
         }
 
-        if (Input.GetKeyDown(KeyCode.D))
+        if (bo_Start && Input.GetKeyDown(KeyCode.D))
         {
             GameOver(false);
         }

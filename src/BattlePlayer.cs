@@ -102,13 +102,19 @@ public class BattlePlayer : MonoBehaviour
         if (Random.Range(0, 3) >= BPLevel)
         {
             // A bad cell is only used when that hex's number differs from both numbers of the
-            // other side's piece.
+            // other side's piece; that hex is the one placed there.
             if (Battlerh.mHex[0].Num != BattleCtrl.Instance.rh.mHex[0].Num &&
                 Battlerh.mHex[0].Num != BattleCtrl.Instance.rh.mHex[1].Num && target0Bad.Count > 0)
+            {
+                HexID = 0;
                 return target0Bad[Random.Range(0, target0Bad.Count)];
+            }
             else if (Battlerh.mHex[1].Num != BattleCtrl.Instance.rh.mHex[0].Num &&
                      Battlerh.mHex[1].Num != BattleCtrl.Instance.rh.mHex[1].Num && target1Bad.Count > 0)
+            {
+                HexID = 1;
                 return target1Bad[Random.Range(0, target1Bad.Count)];
+            }
         }
 
         EmptyMap.Clear();
@@ -299,9 +305,15 @@ public class BattlePlayer : MonoBehaviour
             if (Random.Range(0, 3) >= BPLevel)
             {
                 if (target0Bad.Count > 0)
+                {
+                    HexID = 0;
                     return target0Bad[Random.Range(0, target0Bad.Count)];
+                }
                 else if (target1Bad.Count > 0)
+                {
+                    HexID = 1;
                     return target1Bad[Random.Range(0, target1Bad.Count)];
+                }
             }
 
             // Returning null makes Action swap the piece, and each swap adds to UseRubbishNum,

@@ -200,6 +200,9 @@ public class CheckData : MonoBehaviour
                 case GameManager.DataID.PKRank:
                     mText.text = GameManager.PKRank.ToString();
                     break;
+                case GameManager.DataID.MyAge:
+                    mText.text = GameManager.MyAge.ToString();
+                    break;
             }
         }
     }

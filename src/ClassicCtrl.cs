@@ -81,13 +81,14 @@ public class ClassicCtrl : MonoBehaviour
 		GameEventManager.GameRestart += GameRestart;
 		GameEventManager.Resurrection += Resurrection;
 
-		// New players get one reshuffle and the revive flag reset; Initial still runs afterwards
-		// and overwrites these with the saved or default PlayerPrefs values.
+		// New players get one reshuffle, MaxNum 4 and the revive flag reset; the reshuffle count
+		// and MaxNum are kept in PlayerPrefs, so Initial reads them back.
 		if(GameManager.isNew)
 		{
 			//新手默认1垃圾桶
 			GameManager.RubbishNum = 1;
 			GameManager.MaxNum = 4;
+			PlayerPrefs.SetInt("ClassicMaxNum",GameManager.MaxNum);
 			//开启复活
 			PlayerPrefs.SetInt("Resurrection",1);
 			bo_readRecord = false;
@@ -329,7 +330,8 @@ public class ClassicCtrl : MonoBehaviour
 			else
 			{
                 GameManager.Instance.Tips.SetText(25, 0);
-                // A failed or skipped ad resumes the countdown from 5 s.
+                // A failed or skipped ad starts the countdown again from 5 s, in place of the running one.
+                StopCoroutine("ResurrectionReadTime");
                 StartCoroutine("ResurrectionReadTime");
 			}
 		});

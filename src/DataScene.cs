@@ -45,6 +45,7 @@ public class DataScene : MonoBehaviour
 
 		EditorName.text = LsName;
 		EditorAge.text = LsAge.ToString();
+		Btn_Gender.spriteId = LsGender + 6;
 		
 		Board2.SetActive(true);
 		iTween.ScaleTo(Board2,iTween.Hash("scale",Vector3.one,
@@ -112,14 +113,15 @@ public class DataScene : MonoBehaviour
 	}
 	public void AgeEditorEnd(string s)
 	{
-		if( string.IsNullOrEmpty(s))
+		int age;
+		// Empty text or text that is no int gives the old age back.
+		if( string.IsNullOrEmpty(s) || !int.TryParse(s, out age))
 		{
 			EditorAge.text = LsAge.ToString();
 		}
 		else
 		{
-			// Throws if the text is not an integer.
-			LsAge = int.Parse(s);
+			LsAge = age;
 		}
 	}
 	void BtnDown () {

@@ -59,14 +59,15 @@ public class OpponentCtrl : MonoBehaviour
         rh.ratio = transform.localScale.x;
         rh.gameObject.SetActive(true);
 
-        // A repeat rate of 0 makes this a single call after 2 s; the later moves chain through
-        // RhSet and DelayDo.
-        InvokeRepeating("AIManager", 2.0f, 0.0f);
+        // A single call after 2 s; the later moves chain through RhSet and DelayDo.
+        Invoke("AIManager", 2.0f);
     }
 
     void OnDisable()
     {
-        // Stops any pending delayed RhSetTo so the AI does not resume while disabled.
+        // Stops the first move and any pending delayed RhSetTo so the AI does not resume while
+        // disabled.
+        CancelInvoke();
         StopAllCoroutines();
         RhBack();
     }
@@ -103,8 +104,8 @@ public class OpponentCtrl : MonoBehaviour
 
         //决定连体方块运动方向
         HexID = UnityEngine.Random.Range(0, 2);
-        // With no fitting empty cell, EmptyMap is empty and Range(0,0) returns 0, so indexing
-        // throws.
+        // With no fitting empty cell there is no target; RhSetTo then changes the piece.
+        if (EmptyMap.Count == 0) return null;
         return EmptyMap[UnityEngine.Random.Range(0, EmptyMap.Count)];
     }
 
@@ -203,6 +204,15 @@ public class OpponentCtrl : MonoBehaviour
 
     void RhSetTo(SixMap.Map targetMap, int hexID, float speed)
     {
+        if (targetMap == null)
+        {
+            //没有合适的方格，换一个方块再试
+            RhChange();
+            StartCoroutine(MyFunction.DelayDo((() =>
+                { RhSetTo(GetBestTarget(), HexID, SetSpeed); }), ThinkTime));
+            return;
+        }
+
         //判断是否旋转
         if (rh.mHex[hexID].transform.localEulerAngles.z == 0) bo_isRotation = false;
         else bo_isRotation = true;

@@ -89,6 +89,7 @@ public class Player
                         new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
                     GameManager.Set(headurl, headImage);
                 }
+                www.Dispose();
             }
         }
         // This extra frame lets waiting code see waitHeadRefresh true at least once.

@@ -99,7 +99,7 @@ public class RandomHex : MonoBehaviour
     {
         RubbishInit();
         iTween.Stop(gameObject);
-        chooseMap.Clear();
+        ClearChooseMap();
         gameObject.SetActive(false);
     }
 

@@ -190,6 +190,7 @@ public class ShareCtrl : MonoBehaviour
 
         // 编码  
         byte[] bytes = screenShot.EncodeToPNG();
+        Destroy(screenShot);
 
         // 保存  
         

@@ -22,6 +22,10 @@ public class TipsCtrl : MonoBehaviour
         // and resets CurrentID to -1, so repeated calls do not restart the animation.
         if (CurrentID != id)
         {
+            // While the Login scene is open message 5 is dropped before anything changes, so a
+            // toast already on screen goes on fading.
+            if (id == 5 && GameManager.SceneList.Contains(GameManager.SceneName.Login))
+                return;
             cg.gameObject.SetActive(true);
             CurrentID = id;
             // Stops any fade still running so the new fade-in and fade-out do not fight over the
@@ -45,11 +49,6 @@ public class TipsCtrl : MonoBehaviour
                     t.text = "对不起，您的金币不足！";
                     break;
                 case 5:
-                // While the Login scene is open this message is dropped, but CurrentID is already
-                // set and the object already active, so the same id stays blocked until another id
-                // is shown.
-                if (GameManager.SceneList.Contains(GameManager.SceneName.Login))
-                return;
                     t.text = "亲！请检查您的网络";
                     break;
                 case 6:

@@ -1,5 +1,6 @@
 // Stand-in for the BelviNia TJ ad/payment/analytics SDK: analytics calls are recorded and logged,
-// ads show nothing (a rewarded ad counts as watched), payments answer unpaid unless a test says so.
+// ads show nothing (a rewarded ad counts as watched unless a test skips it), payments answer unpaid
+// unless a test says so.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -15,9 +16,13 @@ public class TJSDKBase
     public List<string> Events = new List<string>();
     public int RateCount;
     bool paidForTest;
+    bool incentSkippedForTest;
 
     // Only a test may make payments succeed.
     public void SetPaidForTest(bool paid) { paidForTest = paid; }
+
+    // A test may have the rewarded ad skipped.
+    public void SetIncentSkippedForTest(bool skipped) { incentSkippedForTest = skipped; }
 
     void Record(string entry)
     {
@@ -72,8 +77,8 @@ public class TJSDKBase
 
     public void ShowIncent(Action<bool> callback)
     {
-        Debug.Log("[TJSDK] rewarded ad counted as watched");
-        if (callback != null) callback(true);
+        Debug.Log("[TJSDK] rewarded ad " + (incentSkippedForTest ? "skipped (test)" : "counted as watched"));
+        if (callback != null) callback(!incentSkippedForTest);
     }
 
     // ---- payment and rating ----

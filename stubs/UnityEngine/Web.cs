@@ -9,7 +9,7 @@ using System.Web;
 
 namespace UnityEngine;
 
-public class WWW
+public class WWW : IDisposable
 {
     static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
     volatile bool done;
@@ -45,6 +45,9 @@ public class WWW
     public byte[] bytes => done ? data : new byte[0];
     public string text => Encoding.UTF8.GetString(bytes);
     public Texture2D texture => done ? tex ??= Texture2D.FromBytes(data) : new Texture2D(1, 1);
+
+    // Frees the downloaded bytes; a texture already taken stays with its holder.
+    public void Dispose() { data = new byte[0]; tex = null; }
 
     public static string EscapeURL(string s) => HttpUtility.UrlEncode(s, Encoding.UTF8);
 }

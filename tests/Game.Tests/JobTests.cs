@@ -22,6 +22,10 @@ public class JobTests
             Host.Start();
             Assert.Equal(new[] { SN.Login }, GameManager.SceneList);
             Assert.Equal(500, DataManager.CPList.Count);
+            GameManager.Instance.Tips.SetText(0);
+            GameManager.Instance.Tips.SetText(5);
+            Play.Wait(2.5f);
+            Assert.Null(Play.Tip);
             Play.Tap("OpenGuestTip");
             Play.Wait(0.6f);
             Assert.Equal("游客登录的进度只保存在本机", Play.Text("tip"));

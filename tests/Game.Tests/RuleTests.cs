@@ -163,6 +163,13 @@ public class RuleTests
             StartClassic();
             Fill(5);
             Host.Key(KeyCode.S);
+            Play.Wait(3f);
+            TJSDKBase.Instance.SetIncentSkippedForTest(true);
+            Play.Tap("Btn_Resurrection");
+            Play.Wait(2.5f);
+            Assert.False(Play.IsOpen(SN.Finish));
+            Assert.Equal("3", Play.Text("TRt"));
+            TJSDKBase.Instance.SetIncentSkippedForTest(false);
             Play.Tap("Btn_Resurrection");
             Assert.Equal(19, Count(m => m.Num == 0));
             Assert.False(Play.IsOpen(SN.Finish));
