@@ -28,7 +28,7 @@ public class BattleBoard : MonoBehaviour {
 		Reward.SetActive (true);
 		Board1.SetActive (true);
 		Board2.SetActive (false);
-		ShareCtrl.a++;
+		ShareCtrl.ScreenshotNum++;
 		Success.SetActive (false);
 		Fail.SetActive (false);
         ShareGold.text = "金币\n+" + GameManager.ShareReward.ToString();
@@ -142,9 +142,9 @@ public class BattleBoard : MonoBehaviour {
         // 最后将这些纹理数据，成一个png图片文件  
         byte[] bytes = screenShot.EncodeToPNG();
         GameObject.Destroy(screenShot);
-        // ShareCtrl.a rises each time the board opens, giving each result its own file name;
-        // OnDisable deletes it.
-        ShareCtrl.filename = Application.persistentDataPath + "/Screenshot" + ShareCtrl.a.ToString() + ".png";
+        // ShareCtrl.ScreenshotNum rises each time the board opens, giving each result its own file
+        // name; OnDisable deletes it.
+        ShareCtrl.filename = Application.persistentDataPath + "/Screenshot" + ShareCtrl.ScreenshotNum.ToString() + ".png";
         File.WriteAllBytes(ShareCtrl.filename, bytes);
         Board1.SetActive(true);
         Board2.SetActive(false);

@@ -78,36 +78,36 @@ public class RankCtrl : MonoBehaviour
         DataArgs da = new DataArgs();
         for (int i = 0; i < 50; i++)
         {
-            Player a = new Player();
+            Player player = new Player();
 
             if (i + 1 < GameManager.ClassicRank)
             {
-                a.scorerank = (i + 1);
-                a.score = DataManager.CPList[i].score;
-                a.gender = DataManager.CPList[i].gender;
-                a.nickname = DataManager.CPList[i].nickname;
+                player.scorerank = (i + 1);
+                player.score = DataManager.CPList[i].score;
+                player.gender = DataManager.CPList[i].gender;
+                player.nickname = DataManager.CPList[i].nickname;
 
             }
 
             else if ((i + 1) == GameManager.ClassicRank)
             {
-                a.scorerank =  (i + 1);
-                a.score = GameManager.ClassicRecord;
-                a.gender = (Player.GenderType)GameManager.MyGender;
-                a.nickname = GameManager.MyName;
+                player.scorerank =  (i + 1);
+                player.score = GameManager.ClassicRecord;
+                player.gender = (Player.GenderType)GameManager.MyGender;
+                player.nickname = GameManager.MyName;
             }
 
             else
             {
-                 a.scorerank =  (i+1);
+                 player.scorerank =  (i+1);
 
-                a.score = DataManager.CPList[i - 1].score;
-                a.gender = DataManager.CPList[i-1].gender;
-                a.nickname = DataManager.CPList[i - 1].nickname;
+                player.score = DataManager.CPList[i - 1].score;
+                player.gender = DataManager.CPList[i-1].gender;
+                player.nickname = DataManager.CPList[i - 1].nickname;
                
             }
            
-            da.Ranks.Add(a);
+            da.Ranks.Add(player);
         }
         if (this.gameObject.activeSelf)
         {
@@ -144,36 +144,36 @@ public class RankCtrl : MonoBehaviour
         DataArgs da = new DataArgs();
         for (int i = 0; i < 50; i++)
         {
-            Player a = new Player();
+            Player player = new Player();
 
             if (i + 1 < GameManager.PKRank)
             {
-                a.PKrank = (i + 1);
-                a.PKscore = DataManager.BPList[i].PKscore;
-                a.gender = DataManager.BPList[i].gender;
-                a.nickname = DataManager.BPList[i].nickname;
+                player.PKrank = (i + 1);
+                player.PKscore = DataManager.BPList[i].PKscore;
+                player.gender = DataManager.BPList[i].gender;
+                player.nickname = DataManager.BPList[i].nickname;
 
             }
 
             else if ((i + 1) == GameManager.PKRank)
             {
-                a.PKrank = (i + 1);
-                a.PKscore = GameManager.PKScore;
-                a.gender = (Player.GenderType)GameManager.MyGender;
-                a.nickname = GameManager.MyName;
+                player.PKrank = (i + 1);
+                player.PKscore = GameManager.PKScore;
+                player.gender = (Player.GenderType)GameManager.MyGender;
+                player.nickname = GameManager.MyName;
             }
 
             else
             {
-                a.PKrank = (i + 1);
+                player.PKrank = (i + 1);
 
-                a.PKscore = DataManager.BPList[i - 1].PKscore;
-                a.gender = DataManager.BPList[i-1].gender;
-                a.nickname = DataManager.BPList[i - 1].nickname;
+                player.PKscore = DataManager.BPList[i - 1].PKscore;
+                player.gender = DataManager.BPList[i-1].gender;
+                player.nickname = DataManager.BPList[i - 1].nickname;
 
             }
 
-            da.Ranks.Add(a);
+            da.Ranks.Add(player);
         }
         if (this.gameObject.activeSelf)
         {
@@ -242,7 +242,7 @@ public class RankCtrl : MonoBehaviour
     IEnumerator AddCPlayer(DataArgs da)
     {
         
-        foreach (Player a in da.Ranks)
+        foreach (Player player in da.Ranks)
         {
             if (!ClassicContent.gameObject.activeSelf)
                 break;
@@ -252,12 +252,12 @@ public class RankCtrl : MonoBehaviour
                 if (ClassicContent.gameObject.activeSelf)
                 {
                     _rp.transform.parent = ClassicContent;
-                    _rp.Set(a.scorerank, (int)a.gender, a.nickname, a.score);
+                    _rp.Set(player.scorerank, (int)player.gender, player.nickname, player.score);
                 }
                 else
                 {
                     _rp.transform.parent = BattleContent;
-                    _rp.Set(a.PKrank, (int)a.gender, a.nickname, a.PKscore);
+                    _rp.Set(player.PKrank, (int)player.gender, player.nickname, player.PKscore);
                 }
             }
             yield return 1;
@@ -271,7 +271,7 @@ public class RankCtrl : MonoBehaviour
     IEnumerator AddBPlayer(DataArgs da)
     {
 
-        foreach (Player a in da.Ranks)
+        foreach (Player player in da.Ranks)
         {
             if (!BattleContent.gameObject.activeSelf)
                 break;
@@ -281,12 +281,12 @@ public class RankCtrl : MonoBehaviour
                 if (ClassicContent.gameObject.activeSelf)
                 {
                     _rp.transform.parent = ClassicContent;
-                    _rp.Set(a.scorerank, (int)a.gender, a.nickname, a.score);
+                    _rp.Set(player.scorerank, (int)player.gender, player.nickname, player.score);
                 }
                 else
                 {
                     _rp.transform.parent = BattleContent;
-                    _rp.Set(a.PKrank, (int)a.gender, a.nickname, a.PKscore);
+                    _rp.Set(player.PKrank, (int)player.gender, player.nickname, player.PKscore);
                 }
             }
             yield return 1;

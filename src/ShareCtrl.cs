@@ -26,7 +26,7 @@ public class ShareCtrl : MonoBehaviour
 
     public Text ShareGold;
 
-    public static int a = 0;
+    public static int ScreenshotNum = 0;
 
     public  Camera c;
 
@@ -80,7 +80,7 @@ public class ShareCtrl : MonoBehaviour
 		bo_reward = true;
         ShareGold.text = "金币\n+"+GameManager.ShareReward.ToString ();
         Reward.gameObject.SetActive(true);
-        a++;
+        ScreenshotNum++;
         if (GameManager.SceneList.Contains(GameManager.SceneName.Classic))
         {
             if (bo_NewRecord)
@@ -195,7 +195,7 @@ public class ShareCtrl : MonoBehaviour
         // 保存  
         
         
-        filename = Application.persistentDataPath + "/Screenshot"+a.ToString()+".png";
+        filename = Application.persistentDataPath + "/Screenshot"+ScreenshotNum.ToString()+".png";
         System.IO.File.WriteAllBytes(filename, bytes);
     }
 

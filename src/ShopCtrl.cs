@@ -71,14 +71,14 @@ public class ShopCtrl : MonoBehaviour
             {
                 {
                     int times;
-                    if (IsFirst(ui.name+"游戏币"))
+                    if (HasBought(ui.name+"游戏币"))
                     {
                         times = 1;
                     }
                     else
                     {
                         times = 2;
-                        SetFirst(ui.name + "游戏币");
+                        SetBought(ui.name + "游戏币");
                     }
                     switch (int.Parse(ui.name)) 
                     {
@@ -115,12 +115,12 @@ public class ShopCtrl : MonoBehaviour
         });
     }
 
-    void SetFirst(string str)
+    void SetBought(string str)
     {
         PlayerPrefs.SetString(str, "true");
     }
 
-    bool IsFirst(string str)
+    bool HasBought(string str)
     {
         return PlayerPrefs.GetString(str).Equals("true");
     }

@@ -277,7 +277,7 @@ public class TeachCtrl : MonoBehaviour
     {
         t.text = "点击使用垃圾桶";
         // Turns the finger hints back on if Close had turned them off.
-        O();
+        Open();
         BtnHex1.SetActive(false);
         Btn_Rubbish.SetActive(true);
         Finger.transform.localPosition = new Vector3(3.17f, -2.51f, -0.1f);
@@ -300,7 +300,7 @@ public class TeachCtrl : MonoBehaviour
         Finger.enabled = false;
         click.enabled = false;
     }
-    void O()
+    void Open()
     {
         if(bo_Close)
         {
