@@ -97,7 +97,7 @@ public class DataManager : MonoBehaviour
     {
         // Assumes the base URL already has a query string, since the account id is appended with
         // '&'.
-        string url = HTTPServer.GetUrl(9) + "&accountid=" + GameManager.LocalAccountID;
+        string url = HTTPServer.GetUrl(HTTPServer.ShareID) + "&accountid=" + GameManager.LocalAccountID;
 
         string[] strs = url.Split('?');
 
