@@ -25,7 +25,7 @@ public class BattleCtrl : MonoBehaviour
             T_P1hp.text = p1hp.ToString();
             // The front bar clips right away to hp / InitHP, e.g. 60 / 100 gives width 0.6; the
             // back bar follows it in CheckHP.
-            HpClipped1[0].ClipRect = new Rect(0, 0, (float)p1hp / (float)InitHP, 1);
+            HpClipped1[0].ClipRect = new Rect(0, 0, (float)p1hp / InitHP, 1);
 
             // Restarting the Invoke lets several hits in a row run one trailing-bar animation, 0.3
             // s after the last one.
@@ -47,7 +47,7 @@ public class BattleCtrl : MonoBehaviour
             p2hp = Mathf.Max(value, 0);
             T_P2hp.text = p2hp.ToString();
             // Player 2's bar empties from the left, so the clip starts at x = 1 - hp / InitHP.
-            HpClipped2[0].ClipRect = new Rect(1 - (float)p2hp / (float)InitHP, 0, 1, 1);
+            HpClipped2[0].ClipRect = new Rect(1 - (float)p2hp / InitHP, 0, 1, 1);
 
             CancelInvoke("CheckHP");
             Invoke("CheckHP", 0.3f);

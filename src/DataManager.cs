@@ -45,11 +45,11 @@ public class DataManager : MonoBehaviour
         {
             Player player = new Player();
             string[] strData = datas1[i].Replace("\\n", "\n").Split('\t');
-            player.nickname = strData[1].ToString();
+            player.nickname = strData[1];
             // Only the first 50 rows carry a gender column value; later rows keep the default.
             if (i <= 50)
             {
-                player.gender = (Player.GenderType)int.Parse(strData[2].ToString());
+                player.gender = (Player.GenderType)int.Parse(strData[2]);
             }
             // Rival files hold tab-separated columns: index 1 nickname, 2 gender, 3 score.
             player.score = int.Parse(strData[3]);
@@ -61,10 +61,10 @@ public class DataManager : MonoBehaviour
         {
             Player player = new Player();
             string[] strData = datas2[i].Replace("\\n", "\n").Split('\t');
-            player.nickname = strData[1].ToString();
+            player.nickname = strData[1];
             if (i <= 50)
             {
-                player.gender = (Player.GenderType)int.Parse(strData[2].ToString());
+                player.gender = (Player.GenderType)int.Parse(strData[2]);
             }
             player.PKscore = int.Parse(strData[3]);
             BPList.Add(player);

@@ -15,7 +15,6 @@ public class MyFunction
 		// Zeroing z keeps the angle in the XY plane; Vector3.Angle returns an unsigned value in
 		// 0..180.
 		direction.z = 0;
-		Vector3.Angle(direction, Vector3.right);
 		// The sign comes from y: (0,-1) gives -90, and y == 0 counts as positive, so (-1,0) gives
 		// 180.
 		if (direction.y >= 0)
@@ -28,7 +27,6 @@ public class MyFunction
 	{			
 		// Same projection; (0,-1) gives 360 - 90 = 270, so the result lies in [0, 360).
 		direction.z = 0;
-		Vector3.Angle(direction, Vector3.right);
 		if (direction.y >= 0)
 			return Vector3.Angle(direction, Vector3.right);
 		else
@@ -103,17 +101,13 @@ public class MyFunction
 		// Zero saturation is grey: all channels equal v.
 		if (s == 0f)
 		{
-			mB = v;
-			q = mB;
-			t = mB;
-			mG = mB;
-			return new Color(mG, t, q, 1f);
+			return new Color(v, v, v, 1f);
 		}
 		h /= 60.0f;
 		// Sector 0..5; e.g. h = 150 gives 2.5, so sector 2 with f = 0.5. h = 360 gives sector 6
 		// and falls into default.
 		i = (int)Mathf.Floor(h);
-		f = h - (float)i;
+		f = h - i;
 		p = v * (1.0f - s);
 		q = v * (1.0f - s * f);
 		t = v * (1.0f - s * (1.0f - f));

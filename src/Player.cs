@@ -205,11 +205,11 @@ public class Player
         {
             // float.Parse uses the current culture, so a comma decimal separator would change how
             // "1.5" is read.
-            this.xpos =float.Parse(da.Data["xpos"].ToString()); ;
+            this.xpos =float.Parse(da.Data["xpos"].ToString());
         }
         if (da.Data.ContainsKey("ypos"))
         {
-            this.ypos =float.Parse(da.Data["ypos"].ToString());;
+            this.ypos =float.Parse(da.Data["ypos"].ToString());
         }
 	}
 }

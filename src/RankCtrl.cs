@@ -246,7 +246,7 @@ public class RankCtrl : MonoBehaviour
         {
             if (!ClassicContent.gameObject.activeSelf)
                 break;
-            RankPlayer _rp = Instantiate(rp, new Vector3(0, -20, 0), Quaternion.identity) as RankPlayer;
+            RankPlayer _rp = Instantiate(rp, new Vector3(0, -20, 0), Quaternion.identity);
             if (_rp != null)
             {
                 if (ClassicContent.gameObject.activeSelf)
@@ -275,7 +275,7 @@ public class RankCtrl : MonoBehaviour
         {
             if (!BattleContent.gameObject.activeSelf)
                 break;
-            RankPlayer _rp = Instantiate(rp, new Vector3(0, -20, 0), Quaternion.identity) as RankPlayer;
+            RankPlayer _rp = Instantiate(rp, new Vector3(0, -20, 0), Quaternion.identity);
             if (_rp != null)
             {
                 if (ClassicContent.gameObject.activeSelf)

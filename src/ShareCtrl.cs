@@ -49,7 +49,7 @@ public class ShareCtrl : MonoBehaviour
                 {
                     //根据j,i的值确定需要实例化的位置
                     target = new Vector3(V0.x - (GameManager.Clearance / 2f) * j + GameManager.Clearance * i, V0.y - j * GameManager.Clearance / 2f * 1.71f, V0.z);
-                    MapArray[j][i] = Instantiate(MapPrefab, target, Quaternion.identity) as Map_share;
+                    MapArray[j][i] = Instantiate(MapPrefab, target, Quaternion.identity);
                     MapArray[j][i].transform.parent = MapBoard;
                     DateSetting.SetLocalPositionZ(MapArray[j][i].transform, 0);
                     if (j == GameManager.Length - 1 && i == 0)
@@ -65,7 +65,7 @@ public class ShareCtrl : MonoBehaviour
                 {
                     //根据j,i的值确定需要实例化的位置
                     target = new Vector3(target2.x + (GameManager.Clearance / 2f) * (j + 1 - GameManager.Length) + GameManager.Clearance * i, target2.y - (j + 1 - GameManager.Length) * GameManager.Clearance / 2f * 1.71f, V0.z);
-                    MapArray[j][i] = Instantiate(MapPrefab, target, Quaternion.identity) as Map_share;
+                    MapArray[j][i] = Instantiate(MapPrefab, target, Quaternion.identity);
                     MapArray[j][i].transform.parent = MapBoard;
                     DateSetting.SetLocalPositionZ(MapArray[j][i].transform, 0);
                 }

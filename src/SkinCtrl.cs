@@ -128,8 +128,7 @@ public class SkinCtrl : MonoBehaviour
     void Btn_ShowSkin(tk2dUIItem ui)
     {
 
-        int temp = int.Parse(ui.name);
-        switch (temp)
+        switch (int.Parse(ui.name))
         {
             case 0:
                 TJSDKBase.Instance.AnalyzeEvent("Skin_1");

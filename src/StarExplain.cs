@@ -21,7 +21,7 @@ public class StarExplain : MonoBehaviour {
     /// </summary>
     void Explode()
     {
-        GameObject temp = (GameObject)Instantiate(Ex, ExPos.position, Quaternion.identity);
+        GameObject temp = Instantiate(Ex, ExPos.position, Quaternion.identity);
         temp.transform.parent = ExPos;
         DateSetting.SetLocalPositionZ(temp.transform,-0.15f);
         iTween.FadeTo(ExPos.gameObject, 0, 0.5f);
