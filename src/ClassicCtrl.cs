@@ -264,7 +264,9 @@ public class ClassicCtrl : MonoBehaviour
 	
 	// Update is called once per frame
 	void Update () {
-		if(Input.GetKeyDown(KeyCode.S))
+		// The key ends a running round only, so an ended one is not counted or revived again.
+		if(Input.GetKeyDown(KeyCode.S) && !ResurrectionBoard.activeSelf
+		   && !GameManager.SceneList.Contains(GameManager.SceneName.Finish))
 		{
 			GameOver();
 		}
