@@ -124,24 +124,24 @@ public class OpponentCtrl : MonoBehaviour
             return GetRandomTarget();
         }
 
-        int temp0 = 0;
-        int temp1 = 0;
+        int MaxFit0 = 0;
+        int MaxFit1 = 0;
 
         if (target0.Count > 0)
         {
             foreach (SixMap.Map item in target0)
             {
-                if (item.FitLevel0 > temp0)
+                if (item.FitLevel0 > MaxFit0)
                 {
                     bm0 = item;
-                    temp0 = item.FitLevel0;
+                    MaxFit0 = item.FitLevel0;
                 }
-                else if (item.FitLevel0 == temp0)
+                else if (item.FitLevel0 == MaxFit0)
                 {
                     if (UnityEngine.Random.Range(0, 2) == 0)
                     {
                         bm0 = item;
-                        temp0 = item.FitLevel0;
+                        MaxFit0 = item.FitLevel0;
                     }
                 }
             }
@@ -159,29 +159,29 @@ public class OpponentCtrl : MonoBehaviour
         {
             foreach (SixMap.Map item in target1)
             {
-                if (item.FitLevel1 > temp1)
+                if (item.FitLevel1 > MaxFit1)
                 {
                     bm1 = item;
-                    temp1 = item.FitLevel1;
+                    MaxFit1 = item.FitLevel1;
                 }
-                else if (item.FitLevel1 == temp1)
+                else if (item.FitLevel1 == MaxFit1)
                 {
                     if (UnityEngine.Random.Range(0, 2) == 0)
                     {
                         bm1 = item;
-                        temp1 = item.FitLevel1;
+                        MaxFit1 = item.FitLevel1;
                     }
                 }
             }
         }
 
         //比较，决定最优方块
-        if (temp0 > temp1)
+        if (MaxFit0 > MaxFit1)
         {
             HexID = 0;
             return bm0;
         }
-        else if (temp0 < temp1)
+        else if (MaxFit0 < MaxFit1)
         {
             HexID = 1;
             return bm1;
