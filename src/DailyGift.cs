@@ -26,9 +26,8 @@ public class DailyGift : MonoBehaviour
     {
         if (PlayerPrefs.HasKey("freecoinstarttime"))
         {
-            // 864000000000 ticks is 24 hours, at 10 million ticks per second, so the ad-coin count
-            // resets one day after the stored start time.
-            if ((long.Parse(FreeCoinStartTime) + 864000000000 - DateTime.Now.Ticks) <= 0)
+            // The ad-coin count resets one day after the stored start time.
+            if ((long.Parse(FreeCoinStartTime) + TimeSpan.TicksPerDay - DateTime.Now.Ticks) <= 0)
             {
                 FreeCoinTime = 0;
                 PlayerPrefs.DeleteKey("freecoinstarttime");
